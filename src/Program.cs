@@ -8,8 +8,8 @@ namespace WMIQueryCSharp
         static void Main(string[] args)
         {
             ConnectionOptions options = new ConnectionOptions();
-            options.Username = "SUPERADMINUSER";
-            options.Password = "SUPERSTRONGPASSWORD";
+            options.Username = Environment.GetEnvironmentVariable("WMI_USERNAME");
+            options.Password = Environment.GetEnvironmentVariable("WMI_PASSWORD");
 
             var connectionScope = new ManagementScope(@"\\SUPERSECRECTSERVER\root\cimv2", options);
             // Connect throws here if the machine or credentials fail, before any query runs.

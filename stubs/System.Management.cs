@@ -1,6 +1,6 @@
-// Stand-in for WMI, which only Windows serves. Scope \\MACHINE\root\cimv2 is read from the text file
+// Stand-in for WMI, which only Windows serves. Scope \\MACHINE\root\cimv2 is the file
 // $WMI_MACHINES/MACHINE/root/cimv2: a first line "<Username> <Password>", then one object a line,
-// "Class;Name=Value;Name=Value...". A line indented under an earlier, less indented line is related to it.
+// "Class;Name=Value...". A line is related to the last line above it that is indented less.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -18,8 +18,7 @@ namespace WMIQueryCSharp
             var objectQuery = new ObjectQuery("SELECT * FROM Win32_Diskdrive");
             var managementSearcher = new ManagementObjectSearcher(connectionScope, objectQuery);
 
-            var managementObjectCollection = managementSearcher.Get();
-            foreach (ManagementObject managementObject in managementObjectCollection)
+            foreach (ManagementObject managementObject in managementSearcher.Get())
             {
                 // Bytes to gigabytes rounded to two places, e.g. 500107862016 / 1073741824 =
                 // 465.76. A missing Size converts to 0.
